@@ -145,7 +145,7 @@ public static class Program
 
     static string Describe(RawImage raw)
     {
-        string shown = $"texture {raw.texture.name} {raw.texture.width}x{raw.texture.height}";
+        string shown = $"texture {raw.texture.width}x{raw.texture.height} {raw.texture.name}".TrimEnd();
         if (raw.texture is WebCamTexture camera)
             shown += (camera.isPlaying ? ", playing" : ", stopped") + (raw.uvRect.width < 0 ? ", mirrored" : "");
         return shown;

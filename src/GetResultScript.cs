@@ -61,7 +61,7 @@ public class GetResultScript : MonoBehaviour
             {
                 if (!infoModels[i].isUnlocked)
                     uls++;
-                if (randNum == uls)
+                if (randNum == uls - 1)
                 {
                     infoModels[i].isUnlocked = true;
                     randNum = i;
@@ -78,7 +78,7 @@ public class GetResultScript : MonoBehaviour
 
         if (Application.systemLanguage == SystemLanguage.Russian)
         {
-            resultText.text = infoModels[randNum - 1].model;
+            resultText.text = infoModels[randNum].model;
         }
         else
         {

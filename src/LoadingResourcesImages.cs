@@ -33,16 +33,15 @@ public class LoadingResourcesImages : MonoBehaviour
         this.GetComponent<RectTransform>().sizeDelta = new Vector2(0, (spriteArray.Length) * 300);
     }
     /// <summary>
-    /// Sprites are only set here, never reset. isUnlocked needs at least spriteArray.Length - 1
-    /// flags.
+    /// Sprites are only set here, never reset. isUnlocked needs at least spriteArray.Length flags.
     /// </summary>
     public void GenerateImages (bool[] isUnlocked)
     {
-        for (int i = 1;i < spriteArray.Length;i++)
+        for (int i = 0;i < spriteArray.Length;i++)
         {
-            if (isUnlocked[i-1])
+            if (isUnlocked[i])
             {
-                clones[i - 1].GetComponent<Image>().sprite = (Sprite)spriteArray[i - 1];
+                clones[i].GetComponent<Image>().sprite = (Sprite)spriteArray[i];
             }
         }
     }

@@ -20,7 +20,7 @@ public class OpenInfo : MonoBehaviour
     {
         if (Application.systemLanguage == SystemLanguage.Russian && infoParser.myModelsAndDesc[int.Parse(this.name)].isUnlocked)
         {
-            infoPanel.GetComponentInChildren<Text>().text = infoParser.myModelsAndDesc[int.Parse(this.name) - 1].description;
+            infoPanel.GetComponentInChildren<Text>().text = infoParser.myModelsAndDesc[int.Parse(this.name)].description;
             infoPanel.SetActive(true);
         }
     }

@@ -24,7 +24,7 @@ public class ScanImageScript : MonoBehaviour
     {
         dTime = 0;
         randAr = new string[11];
-        j = -1;
+        j = 0;
         percent = 0;
     }
 
@@ -43,7 +43,7 @@ public class ScanImageScript : MonoBehaviour
         yield return new WaitForSeconds(1.2f);
 
         // Ten yoyo loops of 2.5 s each take 25 s. OnStepComplete fires once per loop, so randAr is
-        // read at indices 0 to 9.
+        // read at indices 1 to 10.
         t = rt.DOAnchorPosY(-1050, 2.5f).SetLoops(10, LoopType.Yoyo).OnStepComplete(MyCallBack).OnComplete(CompletedScan);
         started = true;
     }
@@ -54,14 +54,14 @@ public class ScanImageScript : MonoBehaviour
         GameObject.Find("MainPanel").GetComponent<PanelMover>().MoveScreenS3();
         started = false;
         // This reset lets a later ScanImage call start again from index 0.
-        j = -1;
+        j = 0;
 
         percent = 0;
     }
 
     void MyCallBack()
     {
-        // j starts at -1, so the first pass shows randAr[0] again.
+        // j is the index shown now, starting at randAr[0], so each pass shows the next text.
         randomText.text = randAr[j += 1];
     }
 

@@ -158,13 +158,11 @@ namespace UnityEngine
             frame++;
             Time.deltaTime = step;
             Time.timeSinceLevelLoad = frame * step;
-            for (int i = 0; i < GameObject.all.Count; i++)
+            Component next;
+            while ((next = GameObject.all.SelectMany(g => g.components).FirstOrDefault(c => !c.startCalled)) != null)
             {
-                foreach (var component in GameObject.all[i].components.ToArray().Where(c => !c.startCalled))
-                {
-                    component.startCalled = true;
-                    Send(component, "Start");
-                }
+                next.startCalled = true;
+                Send(next, "Start");
             }
             foreach (var gameObject in GameObject.all.ToArray().Where(g => g.activeInHierarchy))
             {
