@@ -98,21 +98,20 @@ public static class Program
     }
 
     /// <summary>Calls Object.Method on the script of that object that has it, as a button's listener does.</summary>
-    static void Tap(string target, object[] args)
+    static void Tap(string target, string[] args)
     {
-        int dot = target.IndexOf('.');
-        var gameObject = dot < 0 ? null : GameObject.Find(target.Substring(0, dot));
-        var method = gameObject?.components.OfType<MonoBehaviour>()
-            .Select(c => (script: c, method: c.GetType().GetMethod(target.Substring(dot + 1))))
-            .FirstOrDefault(m => m.method != null && m.method.GetParameters().Length == args.Length);
-        if (method?.method == null)
+        string[] names = target.Split('.', 2);
+        var gameObject = GameObject.Find(names[0]);
+        foreach (var script in gameObject == null ? new MonoBehaviour[0] : gameObject.components.OfType<MonoBehaviour>().ToArray())
         {
-            Console.WriteLine("No such object or method: " + target);
-            return;
+            var parameters = script.GetType().GetMethod(names.Last())?.GetParameters();
+            if (parameters?.Length == args.Length)
+            {
+                Player.Send(script, names.Last(), args.Select((a, i) => Convert.ChangeType(a, parameters[i].ParameterType, CultureInfo.InvariantCulture)).ToArray());
+                return;
+            }
         }
-        var parameters = method.Value.method.GetParameters();
-        Player.Send(method.Value.script, method.Value.method.Name,
-            args.Select((a, i) => Convert.ChangeType(a, parameters[i].ParameterType, CultureInfo.InvariantCulture)).ToArray());
+        Console.WriteLine("No such object or method: " + target);
     }
 
     /// <summary>One line per active object that shows a text, sprite or texture, with its position on the screen.</summary>

@@ -110,9 +110,7 @@ namespace UnityEngine
         public Vector2 sizeDelta;
     }
 
-    public class Behaviour : Component { }
-
-    public class MonoBehaviour : Behaviour
+    public class MonoBehaviour : Component
     {
         public void StartCoroutine(IEnumerator routine) => Player.Resume(new Player.Routine { owner = this, body = routine });
 
@@ -133,7 +131,7 @@ namespace UnityEngine
     /// </summary>
     public static class Player
     {
-        public const float step = 1f / 64;
+        const float step = 1f / 64;
         internal class Routine { public MonoBehaviour owner; public IEnumerator body; public int frame; public float until; public bool endOfFrame; }
         static List<Routine> routines = new List<Routine>();
         static int frame;
