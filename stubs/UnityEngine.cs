@@ -139,12 +139,7 @@ namespace UnityEngine
         /// <summary>A fresh start of the app: every object of the last one is gone and time is 0.</summary>
         public static void Reset()
         {
-            foreach (var gameObject in GameObject.all)
-            {
-                gameObject.destroyed = true;
-                gameObject.components.ForEach(c => c.destroyed = true);
-            }
-            GameObject.all.Clear();
+            GameObject.all.ToList().ForEach(Object.Destroy);
             routines.Clear();
             DG.Tweening.DOTween.tweens.Clear();
             frame = 0;
