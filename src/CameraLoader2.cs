@@ -120,15 +120,16 @@ public class CameraLoader2 : MonoBehaviour
             photo.SetPixels(normalized);
             photo.Apply();
             byte[] bytes = photo.EncodeToPNG();
+            Destroy(photo);
             // The fields have no padding or separators, so month 1 day 12 and month 11 day 2 both
             // give "112". When two names match, the later write replaces the earlier file.
             string filename = DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString() + DateTime.Now.Hour.ToString() + DateTime.Now.Minute.ToString() + DateTime.Now.Second.ToString();
             filename = "Photo" + filename + ".png";
 
-            PlayerPrefs.SetString("Image", yourPath + filename);
+            PlayerPrefs.SetString("Image", Path.Combine(yourPath, filename));
             PlayerPrefs.Save();
 
-            File.WriteAllBytes(yourPath + filename, bytes);
+            File.WriteAllBytes(Path.Combine(yourPath, filename), bytes);
 
             // LoadImage replaces this size with the PNG's own dimensions.
             Texture2D photoTex = new Texture2D(w, h);
@@ -169,7 +170,8 @@ public class CameraLoader2 : MonoBehaviour
         yield return new WaitForEndOfFrame();
         // Cycles through all devices, wrapping to 0 after the last one.
         currentDvc = (currentDvc + 1) % (dvcs.Length);
-        webCamTexture.Stop();
+        if (webCamTexture != null)
+            webCamTexture.Stop();
         CreateWebCamTexture();
         // Cleared once the permission coroutine has been started, not when the new feed is
         // running.

@@ -20,7 +20,7 @@ public class Jobs : IDisposable
     void Start(SystemLanguage language = SystemLanguage.English, int permission = 0)
     {
         Console.SetOut(log);
-        Application.persistentDataPath = data;
+        Application.persistentDataPath = Path.TrimEndingDirectorySeparator(data);
         Application.systemLanguage = language;
         AndroidJavaObject.permissionAnswer = permission;
         Program.Build();
@@ -141,8 +141,9 @@ public class Jobs : IDisposable
         Assert.False(back.isPlaying);
 
         Start();
-        Run("MainPanel.MoveScreenS1", "wait 0.1");
+        Run("CameraButtons.OnInvertCameraClick", "wait 0.1", "MainPanel.MoveScreenS1", "wait 0.1", "CameraButtons.OnInvertCameraClick", "wait 0.1");
         front = Feed;
+        Assert.Equal("front", front.name);
         Run("quit");
         Assert.False(front.isPlaying);
     }
