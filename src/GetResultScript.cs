@@ -73,7 +73,7 @@ public class GetResultScript : MonoBehaviour
         } else
         {
             // When every entry is unlocked, any entry can be shown again and nothing is saved.
-            randNum = randNum = UnityEngine.Random.Range(0, infoModels.Length);    
+            randNum = UnityEngine.Random.Range(0, infoModels.Length);
         }
 
         if (Application.systemLanguage == SystemLanguage.Russian)
