@@ -13,7 +13,7 @@ public class LoadingResourcesImages : MonoBehaviour
     {
         // Sprites must be named "0" to "31" under Resources. A missing one loads as null.
         spriteArray = new Object[32];
-        for (int i = 0; i < 32; i++)
+        for (int i = 0; i < spriteArray.Length; i++)
         {
             spriteArray[i] = Resources.Load<Sprite>(i.ToString());
         }
