@@ -9,12 +9,12 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>Each test starts the app through the start's scene, with its own data folder.</summary>
-public class Jobs : IDisposable
+public class GameTests : IDisposable
 {
     readonly StringWriter log = new StringWriter();
     readonly string data = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")) + "/";
 
-    public Jobs() => Directory.CreateDirectory(data);
+    public GameTests() => Directory.CreateDirectory(data);
     public void Dispose() => Directory.Delete(data, true);
 
     void Start(SystemLanguage language = SystemLanguage.English, int permission = 0)
