@@ -12,7 +12,7 @@ using Xunit;
 public class GameTests : IDisposable
 {
     readonly StringWriter log = new StringWriter();
-    readonly string data = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")) + "/";
+    readonly string data = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
 
     public GameTests() => Directory.CreateDirectory(data);
     public void Dispose() => Directory.Delete(data, true);
@@ -20,7 +20,7 @@ public class GameTests : IDisposable
     void Start(SystemLanguage language = SystemLanguage.English, int permission = 0)
     {
         Console.SetOut(log);
-        Application.persistentDataPath = Path.TrimEndingDirectorySeparator(data);
+        Application.persistentDataPath = data;
         Application.systemLanguage = language;
         AndroidJavaObject.permissionAnswer = permission;
         Program.Build();
@@ -45,8 +45,8 @@ public class GameTests : IDisposable
         for (int x = 0; x < 4; x++)
             for (int y = 0; y < 2; y++)
                 frame.SetPixel((byte)(x * 60), (byte)(y * 200), 7, x, y);
-        File.WriteAllBytes(data + "frame.png", frame.Save());
-        Environment.SetEnvironmentVariable("WEBCAM_IMAGE", data + "frame.png");
+        File.WriteAllBytes(Path.Combine(data, "frame.png"), frame.Save());
+        Environment.SetEnvironmentVariable("WEBCAM_IMAGE", Path.Combine(data, "frame.png"));
         Run("MainPanel.MoveScreenS1", "wait 1", "CameraButtons.OnSnapshotButtonClick", "MainPanel.MoveScreenPhoto", "wait 0.1");
         Environment.SetEnvironmentVariable("WEBCAM_IMAGE", null);
         return Png.Open(File.ReadAllBytes(PlayerPrefs.GetString("Image")));
@@ -161,7 +161,7 @@ public class GameTests : IDisposable
     {
         Start();
         var photo = Snapshot();
-        Assert.StartsWith(data + "Photo", PlayerPrefs.GetString("Image"));
+        Assert.StartsWith(Path.Combine(data, "Photo"), PlayerPrefs.GetString("Image"));
         Assert.Equal((2, 4), (photo.Width, photo.Height));
         for (int x = 0; x < 4; x++)
             for (int y = 0; y < 2; y++)
